@@ -11,6 +11,9 @@ public class UpdatePopup : MonoBehaviour
     public Text title;
     public Text content;
     public GameObject panelupdate;
+    //Reachability probe and version file addresses
+    public string probeUrl = "http://google.com";
+    public string versionUrl = "https://raw.githubusercontent.com/example-user/Gaming/master/Plumber_IOS";
     string checkStr;
     private void Awake()
     {
@@ -36,7 +39,7 @@ public class UpdatePopup : MonoBehaviour
     IEnumerator GetDataInternet()
     {
         // Reachability probe; with no connection the check just logs and stops.
-        WWW www = new WWW("http://google.com");
+        WWW www = new WWW(probeUrl);
 
         yield return www;
 
@@ -46,7 +49,7 @@ public class UpdatePopup : MonoBehaviour
         }
         else
         {
-            WWW w = new WWW("https://raw.githubusercontent.com/example-user/Gaming/master/Plumber_IOS");
+            WWW w = new WWW(versionUrl);
             yield return w;
             if (w.error != null)
             {
