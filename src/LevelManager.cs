@@ -378,8 +378,9 @@ public class LevelManager : MonoBehaviour
             }
         }
 
-        // Each lock and its "WorldPass" key follow the cleared count of the previous world.
-        if (p >= 0)
+        // A world opens, its lock hidden and its "WorldPass" key set, once all 100 levels of the
+        // previous world are cleared.
+        if (p >= 100)
         {
             world2Lock.SetActive(false);
             PlayerPrefs.SetInt("WorldPass2", 1);
@@ -390,7 +391,7 @@ public class LevelManager : MonoBehaviour
             PlayerPrefs.SetInt("WorldPass2", 0);
         }
 
-        if (y >= 0)
+        if (y >= 100)
         {
             world3Lock.SetActive(false);
             PlayerPrefs.SetInt("WorldPass3", 1);
@@ -401,7 +402,7 @@ public class LevelManager : MonoBehaviour
             PlayerPrefs.SetInt("WorldPass3", 0);
         }
 
-        if (m >= 0)
+        if (m >= 100)
         {
             PlayerPrefs.SetInt("WorldPass4", 1);
             world4Lock.SetActive(false);

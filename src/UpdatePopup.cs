@@ -76,17 +76,13 @@ public class UpdatePopup : MonoBehaviour
      }
      //chuyển cái bản bản version thành số để so sánh
     int GetNumbleOnStringVS(string nameVs) {
-        // Drops the dots and parses the rest: "1.2.3" becomes 123. Any other non-digit character
-        // makes int.Parse throw.
-        string st = string.Empty;
+        // Major, minor and patch take three digits each: "1.2.3" becomes 1002003 and "1.10" becomes
+        // 1010000. Any other non-digit character makes int.Parse throw.
+        string[] st = nameVs.Split('.');
         int numbleStrVs=0;
-        for (int i = 0; i < nameVs.Length; i++) {
-                if (nameVs[i].ToString()!= ".")
-                {
-                    st += nameVs[i].ToString();
-                }
+        for (int i = 0; i < 3; i++) {
+                numbleStrVs = numbleStrVs * 1000 + (i < st.Length ? int.Parse(st[i]) : 0);
         }
-        numbleStrVs = int.Parse(st);
         return numbleStrVs;
     }
 

@@ -8,12 +8,19 @@ public class LevelListTests : Fresh
 
     private static bool Clickable(int level) => Level(level).GetComponent<Button>().interactable;
 
+    private static void OpenWorld2()
+    {
+        for (int i = 1; i <= 100; i++)
+            PlayerPrefs.SetInt("LevelPass1-" + i, 1);
+        Game.Open(0);
+        Game.Act("world 2");
+    }
+
     [Fact]
     public void AWorldShowsItsOpenBuyableLockedAndClearedLevels()
     {
         PlayerPrefs.SetInt("LevelPass2-5", 1);
-        Game.Open(0);
-        Game.Act("world 2");
+        OpenWorld2();
 
         Assert.False(Level(1).levelLock.activeSelf);
         Assert.True(Clickable(1));
@@ -23,8 +30,7 @@ public class LevelListTests : Fresh
         Assert.True(Level(5).levelUnLock.activeSelf);
         Assert.False(Level(4).levelUnLock.activeSelf);
 
-        // A world whose WorldPass is 0 leaves the list as it was.
-        PlayerPrefs.SetInt("WorldPass3", 0);
+        // World 3 is still locked, so the list stays as it was.
         Game.Act("world 3");
         Assert.Equal(2, PlayerPrefs.GetInt("CurrentWorld"));
         Assert.Equal("400", Level(2).coinLevelText.text);
@@ -34,8 +40,7 @@ public class LevelListTests : Fresh
     public void BuyingALevelTakesItsPriceAndOpensIt()
     {
         PlayerPrefs.SetInt("Coin", 500);
-        Game.Open(0);
-        Game.Act("world 2");
+        OpenWorld2();
 
         Game.Act("level 2");
         Assert.True(Levels.unlockLevelMenu.activeSelf);
@@ -57,8 +62,7 @@ public class LevelListTests : Fresh
     public void WithTooFewCoinsTheAdsMenuOpensAndFreecoinAsksForAnAd()
     {
         PlayerPrefs.SetInt("Coin", 399);
-        Game.Open(0);
-        Game.Act("world 2");
+        OpenWorld2();
 
         Game.Act("level 2");
         Assert.True(Levels.adsCoinMenu.activeSelf);

@@ -9,7 +9,9 @@ public class LevelSelectTests : Fresh
         Game.Open(0);
 
         Assert.Equal(100, Levels.parentLevel.transform.childCount);
-        Assert.False(Levels.world2Lock.activeSelf || Levels.world3Lock.activeSelf || Levels.world4Lock.activeSelf);
+        Assert.True(Levels.world2Lock.activeSelf && Levels.world3Lock.activeSelf && Levels.world4Lock.activeSelf);
+        Game.Act("world 2");
+        Assert.Equal(0, PlayerPrefs.GetInt("CurrentWorld"));
         foreach (string key in new[] { "Level1-1", "Level2-1", "Level3-1", "Level4-1", "WorldPass1" })
             Assert.Equal(1, PlayerPrefs.GetInt(key));
     }

@@ -14,7 +14,7 @@ public class UpdateCheckTests : Fresh, IDisposable
 {
     private readonly HttpListener server = new HttpListener();
     private readonly string address;
-    private string remote = "1.1";
+    private string remote = "2.0";
 
     public UpdateCheckTests()
     {
@@ -25,7 +25,7 @@ public class UpdateCheckTests : Fresh, IDisposable
         server.Prefixes.Add(address);
         server.Start();
         Task.Run(Serve);
-        Application.version = "1.0";
+        Application.version = "1.10";
         Game.probe = address + "probe";
         Game.versionUrl = address + "version";
     }
@@ -54,7 +54,7 @@ public class UpdateCheckTests : Fresh, IDisposable
     public void ANewerVersionShowsAfterOneSecondAndSkipRemembersIt()
     {
         Game.Open(0);
-        Assert.Equal(10, PlayerPrefs.GetInt("skipvs"));
+        Assert.Equal(1010000, PlayerPrefs.GetInt("skipvs"));
         Frames(44);
         Assert.False(Panel.activeSelf);
         Frames(10);
@@ -64,7 +64,7 @@ public class UpdateCheckTests : Fresh, IDisposable
 
         Game.Act("skip");
         Assert.False(Panel.activeSelf);
-        Assert.Equal(11, PlayerPrefs.GetInt("skipvs"));
+        Assert.Equal(2000000, PlayerPrefs.GetInt("skipvs"));
         Game.Open(0);
         Frames(60);
         Assert.False(Panel.activeSelf);
@@ -77,7 +77,7 @@ public class UpdateCheckTests : Fresh, IDisposable
         Frames(60);
         Game.Act("later");
         Assert.False(Panel.activeSelf);
-        Assert.Equal(10, PlayerPrefs.GetInt("skipvs"));
+        Assert.Equal(1010000, PlayerPrefs.GetInt("skipvs"));
 
         Game.Open(0);
         Frames(60);
@@ -92,8 +92,8 @@ public class UpdateCheckTests : Fresh, IDisposable
     }
 
     [Theory]
-    [InlineData("1.0", "probe")]
-    [InlineData("1.1", "missing")]
+    [InlineData("1.9.9", "probe")]
+    [InlineData("2.0", "missing")]
     public void NoPanelForAVersionThatIsNotNewerOrAFailedProbe(string version, string probe)
     {
         remote = version;
