@@ -1,4 +1,4 @@
-using Alledor.MiniJSONlordavio;
+using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@
 using System.Linq;
 using System.Text.Json;
 
-namespace Alledor.MiniJSONlordavio
+namespace MiniJSON
 {
     public static class Json
     {
