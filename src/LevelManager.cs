@@ -356,31 +356,31 @@ public class LevelManager : MonoBehaviour
 
     private void CheckWorld()
     {
-        // Counts cleared levels out of 100 for worlds 1 to 4 in p, y, m and n.
-        int p = 0, y = 0, m = 0, n = 0;
+        // Counts cleared levels out of 100 for worlds 1 to 4.
+        int pass1 = 0, pass2 = 0, pass3 = 0, pass4 = 0;
         for (int i = 1; i <= 100; i++)
         {
             if (PlayerPrefs.GetInt("LevelPass1-" + i) == 1)
             {
-                p++;
+                pass1++;
             }
             if (PlayerPrefs.GetInt("LevelPass2-" + i) == 1)
             {
-                y++;
+                pass2++;
             }
             if (PlayerPrefs.GetInt("LevelPass3-" + i) == 1)
             {
-                m++;
+                pass3++;
             }
             if (PlayerPrefs.GetInt("LevelPass4-" + i) == 1)
             {
-                n++;
+                pass4++;
             }
         }
 
         // A world opens, its lock hidden and its "WorldPass" key set, once all 100 levels of the
         // previous world are cleared.
-        if (p >= 100)
+        if (pass1 >= 100)
         {
             world2Lock.SetActive(false);
             PlayerPrefs.SetInt("WorldPass2", 1);
@@ -391,7 +391,7 @@ public class LevelManager : MonoBehaviour
             PlayerPrefs.SetInt("WorldPass2", 0);
         }
 
-        if (y >= 100)
+        if (pass2 >= 100)
         {
             world3Lock.SetActive(false);
             PlayerPrefs.SetInt("WorldPass3", 1);
@@ -402,7 +402,7 @@ public class LevelManager : MonoBehaviour
             PlayerPrefs.SetInt("WorldPass3", 0);
         }
 
-        if (m >= 100)
+        if (pass3 >= 100)
         {
             PlayerPrefs.SetInt("WorldPass4", 1);
             world4Lock.SetActive(false);
