@@ -55,7 +55,7 @@ public class LevelManager : MonoBehaviour
     private void Start()
     {
         //CHANGE LAYOUT
-        if ((float)Screen.width / (float)Screen.height <= 1.4f)
+        if ((float)Screen.width / Screen.height <= 1.4f)
         {
         //Level scale down
             worldObj.transform.localScale -= new Vector3(0.1f, 0.1f, 0.1f);
@@ -149,7 +149,7 @@ public class LevelManager : MonoBehaviour
             LevelButton levelButton = buttonLevelList[i].GetComponent<LevelButton>();
 
             //Set text
-            levelButton.levelText.text = string.Empty + this.levelList[i].levelText;
+            levelButton.levelText.text = this.levelList[i].levelText;
             levelButton.coinLevelText.text = string.Empty + 200 * world;
 
             //If the level unlock
